@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using System.Linq;
 
 namespace Examples
 {
@@ -13,10 +15,20 @@ namespace Examples
 				case "report-designer":
 					ReportDesigner.Run();
 					return 0;
+				case "analysis":
+					Analysis.Run(args[1]);
+					return 0;
 				default:
-					Console.Error.WriteLine("usage: Examples.exe report-designer");
+					Console.Error.WriteLine("usage: Examples.exe report-designer | analysis <sqlite file>");
 					return 2;
 			}
+		}
+
+		public static void Print(DataTable table)
+		{
+			Console.WriteLine("  " + string.Join(" | ", table.Columns.Cast<DataColumn>().Select(column => column.ColumnName)));
+			foreach (DataRow row in table.Rows)
+				Console.WriteLine("  " + string.Join(" | ", row.ItemArray));
 		}
 	}
 }
