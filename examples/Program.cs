@@ -18,8 +18,11 @@ namespace Examples
 				case "analysis":
 					Analysis.Run(args[1]);
 					return 0;
+				case "sqlite-sync":
+					SQLiteSync.Run(args[1]);
+					return 0;
 				default:
-					Console.Error.WriteLine("usage: Examples.exe report-designer | analysis <sqlite file>");
+					Console.Error.WriteLine("usage: Examples.exe report-designer | analysis <sqlite file> | sqlite-sync <file>");
 					return 2;
 			}
 		}

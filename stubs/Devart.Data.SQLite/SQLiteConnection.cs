@@ -1,6 +1,7 @@
 // Replacement for the SQLite data provider's connection (Devart.Data.SQLite), handing the work on
 // to Microsoft.Data.Sqlite. Its schema collections are computed from the database itself
-// (sqlite_master and the table, index and foreign-key pragmas).
+// (sqlite_master and the table, index and foreign-key pragmas); the sync base reads Tables,
+// Triggers and Columns.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -17,6 +18,8 @@ namespace Devart.Data.SQLite
     {
       { "MetaDataCollections", new[] { "CollectionName", "NumberOfRestrictions" } },
       { "ssistables", new[] { "Catalog", "Name", "Type" } },
+      { "Tables", new[] { "Catalog", "Name", "Type" } },
+      { "Triggers", new[] { "Catalog", "Table", "Name" } },
       { "Columns", new[] { "Catalog", "Table", "Name", "Position", "TypeName", "CharacterMaximumLength", "Precision", "Scale", "Nullable", "PrimaryKey" } },
       { "Indexes", new[] { "Catalog", "Table", "Name", "IsUnique" } },
       { "IndexColumns", new[] { "TableCatalog", "Table", "Index", "Name", "Position" } },
@@ -25,7 +28,7 @@ namespace Devart.Data.SQLite
     };
     private static readonly Dictionary<string, int> restrictionCounts = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
     {
-      { "MetaDataCollections", 0 }, { "ssistables", 3 }, { "Columns", 3 }, { "Indexes", 3 },
+      { "MetaDataCollections", 0 }, { "ssistables", 3 }, { "Tables", 3 }, { "Triggers", 3 }, { "Columns", 3 }, { "Indexes", 3 },
       { "IndexColumns", 3 }, { "ForeignKeys", 3 }, { "ForeignKeyColumns", 3 },
     };
 
@@ -124,7 +127,10 @@ namespace Devart.Data.SQLite
         case "metadatacollections":
           return collections.Keys.Select(name => new object[] { name, restrictionCounts[name] });
         case "ssistables":
+        case "tables":
           return Query("SELECT name, type FROM {0}.sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite%' ORDER BY name");
+        case "triggers":
+          return Query("SELECT tbl_name, name FROM {0}.sqlite_master WHERE type = 'trigger' ORDER BY tbl_name, name");
         case "columns":
           return Query("SELECT m.name, p.name, p.cid + 1, p.type, p.\"notnull\" = 0 AND p.pk = 0, p.pk > 0 FROM {0}.sqlite_master m " +
                        "JOIN pragma_table_info(m.name, @catalog) p WHERE m.type IN ('table', 'view') ORDER BY m.name, p.cid")

@@ -1,0 +1,5 @@
+CREATE TRIGGER {ObjectName} AFTER INSERT ON {Table} FOR EACH ROW
+BEGIN
+  INSERT OR REPLACE INTO {TrackingTable} ({InsertPrimaryKeyColumns}, local_update_peer_timestamp, local_create_peer_timestamp)
+  VALUES ({NewPrimaryKeyValues}, {GetNewTimestamp}, {GetNewTimestamp});
+END

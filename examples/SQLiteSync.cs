@@ -1,0 +1,69 @@
+using System;
+using System.Data;
+using System.Linq;
+using Devart.Data.SQLite;
+using Devart.Data.SQLite.Synchronization;
+using Microsoft.Synchronization.Data;
+
+namespace Examples
+{
+	/// <summary>Part 001: describes, provisions and deprovisions a scope on a SQLite file.</summary>
+	internal static class SQLiteSync
+	{
+		private const string Scope = "example";
+
+		public static void Run(string file)
+		{
+			using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + file))
+			{
+				connection.Open();
+				string table = (string)connection.GetSchema("Tables").Rows[0]["Name"];
+				string[] before = Objects(connection);
+
+				DbSyncTableDescription description = SQLiteSyncDescriptionBuilder.GetDescriptionForTable(table, connection);
+				Console.WriteLine("== description of " + table);
+				foreach (DbSyncColumnDescription column in description.Columns)
+					Console.WriteLine("  {0} {1} size={2} precision={3} scale={4} nullable={5} key={6}", column.UnquotedName, column.Type, column.Size, column.Precision, column.Scale, column.IsNullable, column.IsPrimaryKey);
+
+				DbSyncScopeDescription scope = new DbSyncScopeDescription(Scope);
+				scope.Tables.Add(description);
+				new SQLiteSyncScopeProvisioning(connection, scope).Apply();
+				Console.WriteLine("== provisioned scope '{0}' with {1} table(s); created:", Scope,
+					SQLiteSyncDescriptionBuilder.GetDescriptionForScope(Scope, connection).Tables.Count);
+				foreach (string created in Objects(connection).Except(before))
+					Console.WriteLine("  " + created);
+				Console.WriteLine("== tracking rows for the rows already there");
+				Program.Print(Query(connection, "SELECT * FROM \"" + table + "_tracking\""));
+
+				Execute(connection, "INSERT INTO \"" + table + "\" DEFAULT VALUES");
+				Console.WriteLine("== tracking row of the inserted row");
+				Program.Print(Query(connection, "SELECT * FROM \"" + table + "_tracking\" WHERE local_create_peer_timestamp = (SELECT MAX(local_create_peer_timestamp) FROM \"" + table + "_tracking\")"));
+
+				SQLiteSyncScopeDeprovisioning deprovisioning = new SQLiteSyncScopeDeprovisioning(connection);
+				deprovisioning.DeprovisionScope(Scope);
+				deprovisioning.DeprovisionStore();
+				Console.WriteLine("== deprovisioned; objects left over: {0}", Objects(connection).Except(before).Count());
+			}
+		}
+
+		private static string[] Objects(SQLiteConnection connection)
+		{
+			return Query(connection, "SELECT type || ' ' || name FROM sqlite_master WHERE name NOT LIKE 'sqlite%'").Rows.Cast<DataRow>().Select(row => (string)row[0]).ToArray();
+		}
+
+		internal static DataTable Query(SQLiteConnection connection, string commandText)
+		{
+			DataTable table = new DataTable();
+			using (SQLiteCommand command = new SQLiteCommand(commandText, connection))
+			using (SQLiteDataReader reader = command.ExecuteReader())
+				table.Load(reader);
+			return table;
+		}
+
+		internal static void Execute(SQLiteConnection connection, string commandText)
+		{
+			using (SQLiteCommand command = new SQLiteCommand(commandText, connection))
+				command.ExecuteNonQuery();
+		}
+	}
+}
