@@ -19,10 +19,13 @@ namespace Examples
 					Analysis.Run(args[1]);
 					return 0;
 				case "sqlite-sync":
-					SQLiteSync.Run(args[1]);
+					if (args.Length > 2)
+						SQLiteSync.Run(args[1], args[2]);
+					else
+						SQLiteSync.Run(args[1]);
 					return 0;
 				default:
-					Console.Error.WriteLine("usage: Examples.exe report-designer | analysis <sqlite file> | sqlite-sync <file>");
+					Console.Error.WriteLine("usage: Examples.exe report-designer | analysis <sqlite file> | sqlite-sync <file> [<target file>]");
 					return 2;
 			}
 		}

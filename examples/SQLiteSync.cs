@@ -46,6 +46,29 @@ namespace Examples
 			}
 		}
 
+		/// <summary>Provisions the scope on both files where it is missing and moves the source's changes to the target.</summary>
+		public static void Run(string sourceFile, string targetFile)
+		{
+			using (SQLiteConnection source = new SQLiteConnection("Data Source=" + sourceFile))
+			using (SQLiteConnection target = new SQLiteConnection("Data Source=" + targetFile))
+			{
+				source.Open();
+				target.Open();
+				string table = (string)source.GetSchema("Tables").Rows[0]["Name"];
+				foreach (SQLiteConnection connection in new[] { source, target })
+					if (connection.GetSchema("Tables", new[] { null, "scope_info" }).Rows.Count == 0)
+					{
+						DbSyncScopeDescription scope = new DbSyncScopeDescription(Scope);
+						scope.Tables.Add(SQLiteSyncDescriptionBuilder.GetDescriptionForTable(table, connection));
+						new SQLiteSyncScopeProvisioning(connection, scope).Apply();
+					}
+				foreach (string conflict in SyncHost.Synchronize(new SQLiteSyncProvider(Scope, source), new SQLiteSyncProvider(Scope, target)))
+					Console.WriteLine("conflict, the target changed the row too: " + conflict);
+				Console.WriteLine("== " + table + " in the target");
+				Program.Print(Query(target, "SELECT * FROM \"" + table + "\""));
+			}
+		}
+
 		private static string[] Objects(SQLiteConnection connection)
 		{
 			return Query(connection, "SELECT type || ' ' || name FROM sqlite_master WHERE name NOT LIKE 'sqlite%'").Rows.Cast<DataRow>().Select(row => (string)row[0]).ToArray();

@@ -1,0 +1,1 @@
+SELECT COUNT(*) FROM {TrackingTable} WHERE {TrackingTablePrimaryKeyConditionWithoutAlias}

@@ -1,0 +1,1 @@
+SELECT CAST((((JulianDay('now', 'utc') - 2440587.5)*86400.0) + 62135596800) * 10000000 AS BIGINT)
