@@ -200,7 +200,8 @@ namespace Devart.Data.Synchronization
           name = "anchor_save";
           break;
         case SyncObjectType.Timestamp:
-          name = "timestamp";
+          // Not "timestamp": an unqualified call of that name would reach MySQL's built-in TIMESTAMP().
+          name = "sync_timestamp";
           break;
         default:
           string schema, table;
@@ -331,6 +332,13 @@ namespace Devart.Data.Synchronization
       CreateObject(SyncObjectType.SchemaInfoTable);
       CreateObject(SyncObjectType.ScopeTemplatesTable);
       CreateObject(SyncObjectType.ScopeParametersTable);
+    }
+
+    /// <summary>Creates the store objects unless the store exists; the tables' objects rely on them.</summary>
+    internal void CreateMissingStoreObjects()
+    {
+      if (!ObjectExists(SyncObjectType.ScopeInfoTable))
+        CreateStoreObjects();
     }
 
     public virtual void DropStoreObjects()

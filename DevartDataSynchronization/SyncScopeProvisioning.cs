@@ -55,8 +55,7 @@ namespace Devart.Data.Synchronization
         using (DbTransaction transaction = connection.BeginTransaction())
         {
           syncConnection.Transaction = transaction;
-          if (!syncConnection.ObjectExists(SyncObjectType.ScopeInfoTable))
-            syncConnection.CreateStoreObjects();
+          syncConnection.CreateMissingStoreObjects();
           if (syncConnection.ScopeExists(ScopeDescription.ScopeName))
             throw new InvalidOperationException(string.Format("The scope '{0}' is already provisioned in {1}.", ScopeDescription.ScopeName, syncConnection.DisplayDatabaseName));
           List<SyncProviderAdapterConfiguration> configurations = new List<SyncProviderAdapterConfiguration>();

@@ -27,13 +27,14 @@ namespace Devart.Data.Synchronization
 
     public DbSyncTableDescription TableDescription { get; private set; }
 
-    /// <summary>Provisions the table inside the caller's transaction.</summary>
+    /// <summary>Provisions the table, and the store if it is missing, inside the caller's transaction.</summary>
     public void Apply(DbTransaction transaction)
     {
       syncConnection.Transaction = transaction;
       syncConnection.BeginConnection();
       try
       {
+        syncConnection.CreateMissingStoreObjects();
         CreateTableObjects();
         CreateProcedures();
       }

@@ -24,8 +24,11 @@ namespace Examples
 					else
 						SQLiteSync.Run(args[1]);
 					return 0;
+				case "mysql-sync":
+					MySqlSync.Run(args[1]);
+					return 0;
 				default:
-					Console.Error.WriteLine("usage: Examples.exe report-designer | analysis <sqlite file> | sqlite-sync <file> [<target file>]");
+					Console.Error.WriteLine("usage: Examples.exe report-designer | analysis <sqlite file> | sqlite-sync <file> [<target file>] | mysql-sync <database>");
 					return 2;
 			}
 		}

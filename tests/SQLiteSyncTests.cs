@@ -73,6 +73,7 @@ namespace Tests
 			{
 				new SQLiteSyncTableProvisioning(connection, SQLiteSyncDescriptionBuilder.GetDescriptionForTable("item", connection)).Apply(transaction);
 				Assert.Equal(2, Db.Column(connection, "SELECT code FROM item_tracking").Count);
+				Assert.Contains("table scope_info", Objects(connection));
 				transaction.Rollback();
 			}
 			Assert.Equal(new[] { "table item" }, Objects(connection));

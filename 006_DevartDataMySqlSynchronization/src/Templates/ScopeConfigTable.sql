@@ -1,0 +1,3 @@
+CREATE TABLE {ObjectName} (
+  config_id VARCHAR(36) NOT NULL PRIMARY KEY,
+  config_data LONGTEXT NOT NULL)

@@ -1,0 +1,1 @@
+SET @sync_new_timestamp = {Timestamp}

@@ -1,0 +1,75 @@
+using System;
+using System.Data;
+using System.Linq;
+using Devart.Data.MySql;
+using Devart.Data.MySql.Synchronization;
+using Microsoft.Synchronization.Data;
+
+namespace Examples
+{
+	/// <summary>Part 006: describes, provisions and deprovisions a scope on a MariaDB database.</summary>
+	public static class MySqlSync
+	{
+		private const string Scope = "example";
+
+		/// <summary>The server comes from MYSQL_HOST, MYSQL_PORT, MYSQL_USER and MYSQL_PASSWORD, by default the local test server.</summary>
+		public static string ConnectionString(string database)
+		{
+			Func<string, string, string> setting = (name, fallback) => Environment.GetEnvironmentVariable(name) ?? fallback;
+			return string.Format("Host={0};Port={1};User Id={2};Password={3};Database={4}", setting("MYSQL_HOST", "127.0.0.1"),
+				setting("MYSQL_PORT", "3310"), setting("MYSQL_USER", "sync"), setting("MYSQL_PASSWORD", "sync"), database);
+		}
+
+		public static void Run(string database)
+		{
+			using (MySqlConnection connection = new MySqlConnection(ConnectionString(database)))
+			{
+				connection.Open();
+				string table = (string)connection.GetSchema("Tables", new[] { database }).Rows[0]["Name"];
+
+				DbSyncTableDescription description = MySqlSyncDescriptionBuilder.GetDescriptionForTable(table, connection);
+				Console.WriteLine("== description of " + table);
+				foreach (DbSyncColumnDescription column in description.Columns)
+					Console.WriteLine("  {0} {1} size={2} precision={3} scale={4} nullable={5} key={6}", column.UnquotedName, column.Type, column.Size, column.Precision, column.Scale, column.IsNullable, column.IsPrimaryKey);
+
+				DbSyncScopeDescription scope = new DbSyncScopeDescription(Scope);
+				scope.Tables.Add(description);
+				new MySqlSyncScopeProvisioning(connection, scope).Apply();
+				Console.WriteLine("== provisioned scope '{0}'; tables, function, triggers and procedures:", Scope);
+				foreach (string collection in new[] { "Tables", "Functions", "Triggers", "Procedures" })
+					Console.WriteLine("  {0}: {1}", collection, string.Join(", ", Names(connection, collection, database)));
+
+				Execute(connection, "INSERT INTO `" + table + "` () VALUES ()");
+				Console.WriteLine("== tracking row of the inserted row");
+				Program.Print(Query(connection, "SELECT * FROM `" + table + "_tracking` ORDER BY local_create_peer_timestamp DESC LIMIT 1"));
+
+				MySqlSyncScopeDeprovisioning deprovisioning = new MySqlSyncScopeDeprovisioning(connection);
+				deprovisioning.DeprovisionScope(Scope);
+				deprovisioning.DeprovisionStore();
+				Console.WriteLine("== deprovisioned; left:");
+				foreach (string collection in new[] { "Tables", "Functions", "Triggers", "Procedures" })
+					Console.WriteLine("  {0}: {1}", collection, string.Join(", ", Names(connection, collection, database)));
+			}
+		}
+
+		private static string[] Names(MySqlConnection connection, string collection, string database)
+		{
+			return connection.GetSchema(collection, new[] { database }).Rows.Cast<DataRow>().Select(row => (string)row["Name"]).ToArray();
+		}
+
+		internal static DataTable Query(MySqlConnection connection, string commandText)
+		{
+			DataTable table = new DataTable();
+			using (MySqlCommand command = new MySqlCommand(commandText, connection))
+			using (IDataReader reader = command.ExecuteReader())
+				table.Load(reader);
+			return table;
+		}
+
+		internal static void Execute(MySqlConnection connection, string commandText)
+		{
+			using (MySqlCommand command = new MySqlCommand(commandText, connection))
+				command.ExecuteNonQuery();
+		}
+	}
+}
