@@ -52,6 +52,31 @@ namespace Examples
 			}
 		}
 
+		/// <summary>Provisions the scope on both databases where it is missing and moves the source's changes to the target.</summary>
+		public static void Run(string sourceDatabase, string targetDatabase)
+		{
+			using (MySqlConnection source = new MySqlConnection(ConnectionString(sourceDatabase)))
+			using (MySqlConnection target = new MySqlConnection(ConnectionString(targetDatabase)))
+			{
+				source.Open();
+				target.Open();
+				string table = source.GetSchema("Tables", new[] { sourceDatabase, "scope_info" }).Rows.Count == 0
+					? (string)source.GetSchema("Tables", new[] { sourceDatabase }).Rows[0]["Name"]
+					: MySqlSyncDescriptionBuilder.GetDescriptionForScope(Scope, source).Tables[0].LocalName;
+				foreach (MySqlConnection connection in new[] { source, target })
+					if (connection.GetSchema("Tables", new[] { connection.Database, "scope_info" }).Rows.Count == 0)
+					{
+						DbSyncScopeDescription scope = new DbSyncScopeDescription(Scope);
+						scope.Tables.Add(MySqlSyncDescriptionBuilder.GetDescriptionForTable(table, connection));
+						new MySqlSyncScopeProvisioning(connection, scope).Apply();
+					}
+				foreach (string conflict in SyncHost.Synchronize(new MySqlSyncProvider(Scope, source), new MySqlSyncProvider(Scope, target)))
+					Console.WriteLine("conflict, the target changed the row too: " + conflict);
+				Console.WriteLine("== " + table + " in the target");
+				Program.Print(Query(target, "SELECT * FROM `" + table + "`"));
+			}
+		}
+
 		private static string[] Names(MySqlConnection connection, string collection, string database)
 		{
 			return connection.GetSchema(collection, new[] { database }).Rows.Cast<DataRow>().Select(row => (string)row["Name"]).ToArray();

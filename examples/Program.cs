@@ -25,10 +25,13 @@ namespace Examples
 						SQLiteSync.Run(args[1]);
 					return 0;
 				case "mysql-sync":
-					MySqlSync.Run(args[1]);
+					if (args.Length > 2)
+						MySqlSync.Run(args[1], args[2]);
+					else
+						MySqlSync.Run(args[1]);
 					return 0;
 				default:
-					Console.Error.WriteLine("usage: Examples.exe report-designer | analysis <sqlite file> | sqlite-sync <file> [<target file>] | mysql-sync <database>");
+					Console.Error.WriteLine("usage: Examples.exe report-designer | analysis <sqlite file> | sqlite-sync <file> [<target file>] | mysql-sync <database> [<target database>]");
 					return 2;
 			}
 		}

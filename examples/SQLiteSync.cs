@@ -54,7 +54,9 @@ namespace Examples
 			{
 				source.Open();
 				target.Open();
-				string table = (string)source.GetSchema("Tables").Rows[0]["Name"];
+				string table = source.GetSchema("Tables", new[] { null, "scope_info" }).Rows.Count == 0
+					? (string)source.GetSchema("Tables").Rows[0]["Name"]
+					: SQLiteSyncDescriptionBuilder.GetDescriptionForScope(Scope, source).Tables[0].LocalName;
 				foreach (SQLiteConnection connection in new[] { source, target })
 					if (connection.GetSchema("Tables", new[] { null, "scope_info" }).Rows.Count == 0)
 					{

@@ -47,7 +47,7 @@ namespace Examples
 			return conflicts;
 		}
 
-		/// <summary>Gives each input parameter the value of its name, or NULL.</summary>
+		/// <summary>Gives each input parameter the value of its name, whatever its case, or NULL.</summary>
 		private static void Bind(IDbCommand command, IDictionary<string, object> values)
 		{
 			foreach (IDataParameter parameter in command.Parameters)
@@ -65,7 +65,7 @@ namespace Examples
 			List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
 			using (IDataReader reader = command.ExecuteReader())
 				while (reader.Read())
-					rows.Add(Enumerable.Range(0, reader.FieldCount).ToDictionary(reader.GetName, reader.GetValue));
+					rows.Add(Enumerable.Range(0, reader.FieldCount).ToDictionary(reader.GetName, reader.GetValue, StringComparer.OrdinalIgnoreCase));
 			return rows;
 		}
 
@@ -106,7 +106,7 @@ namespace Examples
 		/// </summary>
 		private static bool Apply(DbSyncAdapter adapter, Dictionary<string, object> change, Dictionary<string, object> scope)
 		{
-			Dictionary<string, object> values = new Dictionary<string, object>(change);
+			Dictionary<string, object> values = new Dictionary<string, object>(change, StringComparer.OrdinalIgnoreCase);
 			values["sync_min_timestamp"] = scope["sync_scope_timestamp"];
 			values["sync_scope_local_id"] = Convert.ToInt32(scope["sync_scope_local_id"]);
 			values["sync_force_write"] = 0;
