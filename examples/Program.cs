@@ -30,8 +30,14 @@ namespace Examples
 					else
 						MySqlSync.Run(args[1]);
 					return 0;
+				case "ribbon":
+					XtraBars.Ribbon();
+					return 0;
+				case "alert":
+					XtraBars.Alert();
+					return 0;
 				default:
-					Console.Error.WriteLine("usage: Examples.exe report-designer | analysis <sqlite file> | sqlite-sync <file> [<target file>] | mysql-sync <database> [<target database>]");
+					Console.Error.WriteLine("usage: Examples.exe report-designer | analysis <sqlite file> | sqlite-sync <file> [<target file>] | mysql-sync <database> [<target database>] | ribbon | alert");
 					return 2;
 			}
 		}

@@ -5,12 +5,7 @@ using System.Security.Permissions;
 
 using DevExpress.Utils;
 using DevExpress.Utils.Win;
-using DevExpress.XtraEditors.ViewInfo;
-using DevExpress.Utils.Frames;
-using DevExpress.LookAndFeel;
 using DevExpress.Skins;
-using DevExpress.Utils.Drag;
-using DevExpress.Data;
 using DevExpress.Utils.Design;
 
 namespace DevExpress.XtraBars.Alerter {

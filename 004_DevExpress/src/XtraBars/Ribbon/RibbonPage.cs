@@ -9,7 +9,6 @@ namespace DevExpress.XtraBars.Ribbon
     using DevExpress.Utils.Editors;
     using DevExpress.Utils.Design;
     using DevExpress.XtraBars;
-    using DevExpress.XtraBars.Internal;
 
     using DevExpress.XtraBars.Ribbon.ViewInfo;
 

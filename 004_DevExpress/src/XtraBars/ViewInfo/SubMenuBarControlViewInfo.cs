@@ -1,13 +1,6 @@
 using System.Windows.Forms;
 
 using DevExpress.Utils;
-using DevExpress.Utils.Drawing;
-using DevExpress.XtraEditors.Drawing;
-using DevExpress.XtraEditors.ViewInfo;
-using DevExpress.XtraEditors;
-using DevExpress.XtraBars.ToolTip;
-using DevExpress.XtraBars.Designer;
-using DevExpress.Utils.DragDrop;
 
 namespace DevExpress.XtraBars.ViewInfo {
 	/// <summary>
