@@ -15,7 +15,8 @@ namespace Examples
 	/// <summary>Part 004: a ribbon's pages and categories, and the alert, sticky and submenu windows, as an application uses them.</summary>
 	public static class XtraBars
 	{
-		private static RibbonPage Page(RibbonPageCollection pages, string text, params string[] groups)
+		/// <summary>Adds a page with groups of the texts.</summary>
+		public static RibbonPage Page(RibbonPageCollection pages, string text, params string[] groups)
 		{
 			RibbonPage page = new RibbonPage(text);
 			foreach (string group in groups)

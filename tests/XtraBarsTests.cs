@@ -16,11 +16,7 @@ namespace Tests
 	{
 		private static RibbonPage Page(RibbonPageCollection pages, string text, params string[] groups)
 		{
-			RibbonPage page = new RibbonPage(text);
-			foreach (string group in groups)
-				page.Groups.Add(new RibbonPageGroup(group));
-			pages.Add(page);
-			return page;
+			return XtraBars.Page(pages, text, groups);
 		}
 
 		private static RibbonControl Ribbon(out RibbonPageCategory category)

@@ -111,7 +111,7 @@ namespace DevExpress.XtraBars.Ribbon
 			ShowInTaskbar = false;
 		}
 
-		public new RibbonControl Control { get { return control; } }
+		public RibbonControl Control { get { return control; } }
 	}
 }
 
