@@ -59,6 +59,7 @@ namespace Tests
 			Assert.Equal(3, Names(connection, "Triggers").Length);
 			Assert.Equal(8, Names(connection, "Procedures").Length);
 			Assert.Equal(new[] { "a", "b" }, Db.Column(connection, "SELECT code FROM item_tracking ORDER BY code"));
+			Assert.Equal("utf8mb4_bin", Db.Column(connection, "SELECT COLLATION_NAME FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = 'm2' AND TABLE_NAME = 'item_tracking' AND COLUMN_NAME = 'code'").Single());
 			Db.Execute(connection, "INSERT INTO item VALUES (2, 'c', 'jam', 2); DELETE FROM item WHERE code = 'a'");
 			Assert.Equal(new[] { "1", "0", "0" }, Db.Column(connection, "SELECT sync_row_is_tombstone FROM item_tracking ORDER BY code"));
 
