@@ -26,6 +26,7 @@ namespace Examples
 			{
 				connection.Open();
 				string table = (string)connection.GetSchema("Tables", new[] { database }).Rows[0]["Name"];
+				string[] before = Objects(connection, database);
 
 				DbSyncTableDescription description = MySqlSyncDescriptionBuilder.GetDescriptionForTable(table, connection);
 				Console.WriteLine("== description of " + table);
@@ -39,16 +40,15 @@ namespace Examples
 				foreach (string collection in new[] { "Tables", "Functions", "Triggers", "Procedures" })
 					Console.WriteLine("  {0}: {1}", collection, string.Join(", ", Names(connection, collection, database)));
 
-				Execute(connection, "INSERT INTO `" + table + "` () VALUES ()");
-				Console.WriteLine("== tracking row of the inserted row");
-				Program.Print(Query(connection, "SELECT * FROM `" + table + "_tracking` ORDER BY local_create_peer_timestamp DESC LIMIT 1"));
+				string firstColumn = "`" + description.Columns[0].UnquotedName + "`";
+				Execute(connection, "UPDATE `" + table + "` SET " + firstColumn + " = " + firstColumn + " LIMIT 1");
+				Console.WriteLine("== tracking row of the first row, updated to its own values");
+				Program.Print(Query(connection, "SELECT * FROM `" + table + "_tracking` ORDER BY local_update_peer_timestamp DESC LIMIT 1"));
 
 				MySqlSyncScopeDeprovisioning deprovisioning = new MySqlSyncScopeDeprovisioning(connection);
 				deprovisioning.DeprovisionScope(Scope);
 				deprovisioning.DeprovisionStore();
-				Console.WriteLine("== deprovisioned; left:");
-				foreach (string collection in new[] { "Tables", "Functions", "Triggers", "Procedures" })
-					Console.WriteLine("  {0}: {1}", collection, string.Join(", ", Names(connection, collection, database)));
+				Console.WriteLine("== deprovisioned; objects left over: {0}", Objects(connection, database).Except(before).Count());
 			}
 		}
 
@@ -80,6 +80,11 @@ namespace Examples
 		private static string[] Names(MySqlConnection connection, string collection, string database)
 		{
 			return connection.GetSchema(collection, new[] { database }).Rows.Cast<DataRow>().Select(row => (string)row["Name"]).ToArray();
+		}
+
+		private static string[] Objects(MySqlConnection connection, string database)
+		{
+			return new[] { "Tables", "Functions", "Triggers", "Procedures" }.SelectMany(collection => Names(connection, collection, database)).ToArray();
 		}
 
 		internal static DataTable Query(MySqlConnection connection, string commandText)

@@ -35,9 +35,10 @@ namespace Examples
 				Console.WriteLine("== tracking rows for the rows already there");
 				Program.Print(Query(connection, "SELECT * FROM \"" + table + "_tracking\""));
 
-				Execute(connection, "INSERT INTO \"" + table + "\" DEFAULT VALUES");
-				Console.WriteLine("== tracking row of the inserted row");
-				Program.Print(Query(connection, "SELECT * FROM \"" + table + "_tracking\" WHERE local_create_peer_timestamp = (SELECT MAX(local_create_peer_timestamp) FROM \"" + table + "_tracking\")"));
+				string firstColumn = "\"" + description.Columns[0].UnquotedName + "\"";
+				Execute(connection, "UPDATE \"" + table + "\" SET " + firstColumn + " = " + firstColumn + " WHERE rowid = (SELECT MIN(rowid) FROM \"" + table + "\")");
+				Console.WriteLine("== tracking row of the first row, updated to its own values");
+				Program.Print(Query(connection, "SELECT * FROM \"" + table + "_tracking\" WHERE local_update_peer_timestamp > local_create_peer_timestamp"));
 
 				SQLiteSyncScopeDeprovisioning deprovisioning = new SQLiteSyncScopeDeprovisioning(connection);
 				deprovisioning.DeprovisionScope(Scope);
