@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 
 namespace Examples
@@ -46,7 +47,16 @@ namespace Examples
 		{
 			Console.WriteLine("  " + string.Join(" | ", table.Columns.Cast<DataColumn>().Select(column => column.ColumnName)));
 			foreach (DataRow row in table.Rows)
-				Console.WriteLine("  " + string.Join(" | ", row.ItemArray));
+				Console.WriteLine("  " + string.Join(" | ", row.ItemArray.Select(Format)));
+		}
+
+		/// <summary>Dates with their fractions of a second, bytes in hex.</summary>
+		private static string Format(object value)
+		{
+			if (value is DateTime)
+				return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.FFFFFF", CultureInfo.InvariantCulture);
+			byte[] bytes = value as byte[];
+			return bytes != null ? BitConverter.ToString(bytes) : Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
 	}
 }

@@ -39,14 +39,24 @@ namespace Tests
 		}
 
 		[Fact]
-		public void DescribesColumnsWithCharsetAndCollationFoldedIntoTheType()
+		public void DescribesAndProvisionsColumnsAsDeclaredWithCharsetAndCollationFoldedIntoTheType()
 		{
-			DbSyncTableDescription table = MySqlSyncDescriptionBuilder.GetDescriptionForTable("item", Open("m1"));
+			MySqlConnection connection = Open("m1");
+			Db.Execute(connection, "ALTER TABLE item ADD body TEXT, ADD note TINYTEXT, ADD extra MEDIUMTEXT, ADD meta JSON, ADD pic MEDIUMBLOB, " +
+				"ADD rate DOUBLE, ADD kind ENUM('a','b'), ADD tags SET('x','y'), ADD at DATETIME(6) NULL");
+			DbSyncTableDescription table = MySqlSyncDescriptionBuilder.GetDescriptionForTable("item", connection);
 			Assert.Equal(new[] { "int", "varchar[charset=utf8mb4][collate=utf8mb4_bin]", "varchar[charset=latin1][collate=latin1_swedish_ci]", "decimal" },
-				table.Columns.Select(c => c.Type));
-			Assert.Equal(new[] { true, true, false, false }, table.Columns.Select(c => c.IsPrimaryKey));
-			Assert.Equal(new[] { false, false, true, true }, table.Columns.Select(c => c.IsNullable));
+				table.Columns.Take(4).Select(c => c.Type));
+			Assert.Equal(new[] { true, true, false, false }, table.Columns.Take(4).Select(c => c.IsPrimaryKey));
+			Assert.Equal(new[] { false, false, true, true }, table.Columns.Take(4).Select(c => c.IsNullable));
 			Assert.Equal(new object[] { "10", "40", 10, 2 }, new object[] { table.Columns[1].Size, table.Columns[2].Size, table.Columns[3].Precision, table.Columns[3].Scale });
+			string[] declared = { "text", "tinytext", "mediumtext", "longtext", "mediumblob", "double", "enum('a','b')", "set('x','y')", "datetime" };
+			Assert.Equal(declared, table.Columns.Skip(4).Select(c => c.Type.Split('[')[0]));
+			Assert.Equal(Enumerable.Repeat("(0,0)", 8).Concat(new[] { "(6,0)" }), table.Columns.Skip(4).Select(c => string.Format("{0}({1},{2})", c.Size, c.Precision, c.Scale)));
+
+			Provision(connection, "shop", table);
+			Assert.Equal(declared.Take(8).Concat(new[] { "datetime(6)" }), Db.Column(connection, "SELECT DTD_IDENTIFIER FROM information_schema.PARAMETERS " +
+				"WHERE SPECIFIC_SCHEMA = 'm1' AND SPECIFIC_NAME = 'item_insert' AND ORDINAL_POSITION BETWEEN 5 AND 13 ORDER BY ORDINAL_POSITION"));
 		}
 
 		[Fact]

@@ -12,13 +12,18 @@ namespace Devart.Data.MySql
   public class MySqlConnection : DbConnection
   {
     // Each collection's query; the restrictions narrow the listed columns in order, and a value
-    // with "%" is a pattern.
+    // with "%" is a pattern. A column's DataType, Length, Precision and Scale give back its
+    // definition: a length or precision only where the type is declared with one, and ENUM and SET
+    // with their values.
     private static readonly Dictionary<string, KeyValuePair<string, string[]>> collections = new Dictionary<string, KeyValuePair<string, string[]>>(StringComparer.OrdinalIgnoreCase)
     {
       { "Tables", Collection("SELECT TABLE_SCHEMA AS `Schema`, TABLE_NAME AS Name, TABLE_TYPE AS Type FROM information_schema.TABLES",
         "TABLE_SCHEMA", "TABLE_NAME") },
       { "Columns", Collection("SELECT TABLE_SCHEMA AS `Schema`, TABLE_NAME AS `Table`, COLUMN_NAME AS Name, ORDINAL_POSITION AS Position, " +
-        "DATA_TYPE AS DataType, CHARACTER_MAXIMUM_LENGTH AS Length, NUMERIC_PRECISION AS `Precision`, NUMERIC_SCALE AS Scale, " +
+        "IF(DATA_TYPE IN ('enum', 'set'), COLUMN_TYPE, DATA_TYPE) AS DataType, " +
+        "IF(DATA_TYPE IN ('char', 'varchar', 'binary', 'varbinary'), CHARACTER_MAXIMUM_LENGTH, NULL) AS Length, " +
+        "CASE WHEN DATA_TYPE IN ('datetime', 'timestamp', 'time') THEN NULLIF(DATETIME_PRECISION, 0) WHEN DATA_TYPE IN ('float', 'double', 'real') THEN NULL " +
+        "ELSE NUMERIC_PRECISION END AS `Precision`, IF(DATA_TYPE IN ('float', 'double', 'real'), NULL, NUMERIC_SCALE) AS Scale, " +
         "IS_NULLABLE AS Nullable, IFNULL(CHARACTER_SET_NAME, '') AS CharacterSet, IFNULL(COLLATION_NAME, '') AS `Collate` FROM information_schema.COLUMNS",
         "TABLE_SCHEMA", "TABLE_NAME", "COLUMN_NAME") },
       { "PrimaryKeys", Collection("SELECT TABLE_SCHEMA AS `Schema`, TABLE_NAME AS `Table`, COLUMN_NAME AS Name, ORDINAL_POSITION AS Position " +
