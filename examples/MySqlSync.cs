@@ -11,6 +11,7 @@ namespace Examples
 	public static class MySqlSync
 	{
 		private const string Scope = "example";
+		private static readonly string[] ObjectCollections = { "Tables", "Functions", "Triggers", "Procedures" };
 
 		/// <summary>The server comes from MYSQL_HOST, MYSQL_PORT, MYSQL_USER and MYSQL_PASSWORD, by default the local test server.</summary>
 		public static string ConnectionString(string database)
@@ -37,7 +38,7 @@ namespace Examples
 				scope.Tables.Add(description);
 				new MySqlSyncScopeProvisioning(connection, scope).Apply();
 				Console.WriteLine("== provisioned scope '{0}'; tables, function, triggers and procedures:", Scope);
-				foreach (string collection in new[] { "Tables", "Functions", "Triggers", "Procedures" })
+				foreach (string collection in ObjectCollections)
 					Console.WriteLine("  {0}: {1}", collection, string.Join(", ", Names(connection, collection, database)));
 
 				string firstColumn = "`" + description.Columns[0].UnquotedName + "`";
@@ -84,7 +85,7 @@ namespace Examples
 
 		private static string[] Objects(MySqlConnection connection, string database)
 		{
-			return new[] { "Tables", "Functions", "Triggers", "Procedures" }.SelectMany(collection => Names(connection, collection, database)).ToArray();
+			return ObjectCollections.SelectMany(collection => Names(connection, collection, database)).ToArray();
 		}
 
 		internal static DataTable Query(MySqlConnection connection, string commandText)
