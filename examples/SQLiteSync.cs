@@ -36,7 +36,8 @@ namespace Examples
 				Program.Print(Query(connection, "SELECT * FROM \"" + table + "_tracking\""));
 
 				string firstColumn = "\"" + description.Columns[0].UnquotedName + "\"";
-				Execute(connection, "UPDATE \"" + table + "\" SET " + firstColumn + " = " + firstColumn + " WHERE rowid = (SELECT MIN(rowid) FROM \"" + table + "\")");
+				string keys = string.Join(", ", description.Columns.Where(column => column.IsPrimaryKey).Select(column => "\"" + column.UnquotedName + "\""));
+				Execute(connection, "UPDATE \"" + table + "\" SET " + firstColumn + " = " + firstColumn + " WHERE (" + keys + ") = (SELECT " + keys + " FROM \"" + table + "\" LIMIT 1)");
 				Console.WriteLine("== tracking row of the first row, updated to its own values");
 				Program.Print(Query(connection, "SELECT * FROM \"" + table + "_tracking\" WHERE local_update_peer_timestamp > local_create_peer_timestamp"));
 
