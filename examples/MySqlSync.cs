@@ -42,9 +42,9 @@ namespace Examples
 					Console.WriteLine("  {0}: {1}", collection, string.Join(", ", Names(connection, collection, database)));
 
 				string firstColumn = "`" + description.Columns[0].UnquotedName + "`";
-				Execute(connection, "UPDATE `" + table + "` SET " + firstColumn + " = " + firstColumn + " LIMIT 1");
+				Program.Execute(connection, "UPDATE `" + table + "` SET " + firstColumn + " = " + firstColumn + " LIMIT 1");
 				Console.WriteLine("== tracking row of the first row, updated to its own values");
-				Program.Print(Query(connection, "SELECT * FROM `" + table + "_tracking` ORDER BY local_update_peer_timestamp DESC LIMIT 1"));
+				Program.Print(Program.Query(connection, "SELECT * FROM `" + table + "_tracking` ORDER BY local_update_peer_timestamp DESC LIMIT 1"));
 
 				MySqlSyncScopeDeprovisioning deprovisioning = new MySqlSyncScopeDeprovisioning(connection);
 				deprovisioning.DeprovisionScope(Scope);
@@ -74,7 +74,7 @@ namespace Examples
 				foreach (string conflict in SyncHost.Synchronize(new MySqlSyncProvider(Scope, source), new MySqlSyncProvider(Scope, target)))
 					Console.WriteLine("conflict, the target changed the row too: " + conflict);
 				Console.WriteLine("== " + table + " in the target");
-				Program.Print(Query(target, "SELECT * FROM `" + table + "`"));
+				Program.Print(Program.Query(target, "SELECT * FROM `" + table + "`"));
 			}
 		}
 
@@ -86,21 +86,6 @@ namespace Examples
 		private static string[] Objects(MySqlConnection connection, string database)
 		{
 			return ObjectCollections.SelectMany(collection => Names(connection, collection, database)).ToArray();
-		}
-
-		internal static DataTable Query(MySqlConnection connection, string commandText)
-		{
-			DataTable table = new DataTable();
-			using (MySqlCommand command = new MySqlCommand(commandText, connection))
-			using (IDataReader reader = command.ExecuteReader())
-				table.Load(reader);
-			return table;
-		}
-
-		internal static void Execute(MySqlConnection connection, string commandText)
-		{
-			using (MySqlCommand command = new MySqlCommand(commandText, connection))
-				command.ExecuteNonQuery();
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.Globalization;
 using System.Linq;
 
@@ -48,6 +49,27 @@ namespace Examples
 			Console.WriteLine("  " + string.Join(" | ", table.Columns.Cast<DataColumn>().Select(column => column.ColumnName)));
 			foreach (DataRow row in table.Rows)
 				Console.WriteLine("  " + string.Join(" | ", row.ItemArray.Select(Format)));
+		}
+
+		public static DataTable Query(DbConnection connection, string commandText)
+		{
+			DataTable table = new DataTable();
+			using (DbCommand command = connection.CreateCommand())
+			{
+				command.CommandText = commandText;
+				using (DbDataReader reader = command.ExecuteReader())
+					table.Load(reader);
+			}
+			return table;
+		}
+
+		public static void Execute(DbConnection connection, string commandText)
+		{
+			using (DbCommand command = connection.CreateCommand())
+			{
+				command.CommandText = commandText;
+				command.ExecuteNonQuery();
+			}
 		}
 
 		/// <summary>Dates with their fractions of a second, bytes in hex.</summary>

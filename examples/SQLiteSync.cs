@@ -33,13 +33,13 @@ namespace Examples
 				foreach (string created in Objects(connection).Except(before))
 					Console.WriteLine("  " + created);
 				Console.WriteLine("== tracking rows for the rows already there");
-				Program.Print(Query(connection, "SELECT * FROM \"" + table + "_tracking\""));
+				Program.Print(Program.Query(connection, "SELECT * FROM \"" + table + "_tracking\""));
 
 				string firstColumn = "\"" + description.Columns[0].UnquotedName + "\"";
 				string keys = string.Join(", ", description.Columns.Where(column => column.IsPrimaryKey).Select(column => "\"" + column.UnquotedName + "\""));
-				Execute(connection, "UPDATE \"" + table + "\" SET " + firstColumn + " = " + firstColumn + " WHERE (" + keys + ") = (SELECT " + keys + " FROM \"" + table + "\" LIMIT 1)");
+				Program.Execute(connection, "UPDATE \"" + table + "\" SET " + firstColumn + " = " + firstColumn + " WHERE (" + keys + ") = (SELECT " + keys + " FROM \"" + table + "\" LIMIT 1)");
 				Console.WriteLine("== tracking row of the first row, updated to its own values");
-				Program.Print(Query(connection, "SELECT * FROM \"" + table + "_tracking\" WHERE local_update_peer_timestamp > local_create_peer_timestamp"));
+				Program.Print(Program.Query(connection, "SELECT * FROM \"" + table + "_tracking\" WHERE local_update_peer_timestamp > local_create_peer_timestamp"));
 
 				SQLiteSyncScopeDeprovisioning deprovisioning = new SQLiteSyncScopeDeprovisioning(connection);
 				deprovisioning.DeprovisionScope(Scope);
@@ -69,28 +69,13 @@ namespace Examples
 				foreach (string conflict in SyncHost.Synchronize(new SQLiteSyncProvider(Scope, source), new SQLiteSyncProvider(Scope, target)))
 					Console.WriteLine("conflict, the target changed the row too: " + conflict);
 				Console.WriteLine("== " + table + " in the target");
-				Program.Print(Query(target, "SELECT * FROM \"" + table + "\""));
+				Program.Print(Program.Query(target, "SELECT * FROM \"" + table + "\""));
 			}
 		}
 
 		private static string[] Objects(SQLiteConnection connection)
 		{
-			return Query(connection, "SELECT type || ' ' || name FROM sqlite_master WHERE name NOT LIKE 'sqlite%'").Rows.Cast<DataRow>().Select(row => (string)row[0]).ToArray();
-		}
-
-		internal static DataTable Query(SQLiteConnection connection, string commandText)
-		{
-			DataTable table = new DataTable();
-			using (SQLiteCommand command = new SQLiteCommand(commandText, connection))
-			using (SQLiteDataReader reader = command.ExecuteReader())
-				table.Load(reader);
-			return table;
-		}
-
-		internal static void Execute(SQLiteConnection connection, string commandText)
-		{
-			using (SQLiteCommand command = new SQLiteCommand(commandText, connection))
-				command.ExecuteNonQuery();
+			return Program.Query(connection, "SELECT type || ' ' || name FROM sqlite_master WHERE name NOT LIKE 'sqlite%'").Rows.Cast<DataRow>().Select(row => (string)row[0]).ToArray();
 		}
 	}
 }
