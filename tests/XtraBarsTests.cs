@@ -40,6 +40,10 @@ namespace Tests
 			Assert.Equal(-1, new RibbonPage().PageIndex);
 
 			tools.Visible = false;
+			layout.Visible = false;
+			tools.Visible = true;
+			Assert.False(layout.Visible);
+			tools.Visible = false;
 			Assert.False(layout.Visible);
 			layout.Visible = true;
 			tools.Visible = true;

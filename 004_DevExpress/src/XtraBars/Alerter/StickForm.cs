@@ -18,7 +18,7 @@ namespace DevExpress.XtraBars.Alerter {
 		internal Rectangle GetCurrentScreenArea() { return GetCurrentScreenArea(this.Location.X + this.Width / 2, this.Location.Y + this.Height / 2); }
 		private Rectangle GetCurrentScreenArea(int x, int y) { return Screen.GetWorkingArea(new Point(x, y)); }
 		private bool WmWindowPosChanging(IntPtr lParam) {
-			if(DefaultStickLength == 0) return true;
+			if(DefaultStickLength == 0) return false;
 			// WINDOWPOS starts with two window handles, so x, y, cx and cy follow at twice the
 			// pointer size: offset 16 on 64-bit.
 			int r = IntPtr.Size * 2;

@@ -317,8 +317,8 @@ namespace DevExpress.XtraBars.Ribbon
             get
             {
                 // The effective visibility also needs the category to be visible. The setter
-                // compares against this combined value, so setting true on a page in a hidden
-                // category is a no-op and leaves the stored flag unchanged.
+                // compares against the stored flag, so a page hidden while its category is hidden
+                // stays hidden when the category is shown again.
                 if (Category == null)
                 {
                     return this.visible;
@@ -327,7 +327,7 @@ namespace DevExpress.XtraBars.Ribbon
             }
             set
             {
-                if (Visible == value)
+                if (this.visible == value)
                 {
                     return;
                 }
