@@ -223,7 +223,7 @@ namespace Devart.Data.MySql.Synchronization
         protected override string[] GetTriggerContstraints(string name) {
             string schema, triggerName;
             ParseObjectName(name, out schema, out triggerName);
-            return new string[2] { DbConnection.Database, name };
+            return new string[2] { DbConnection.Database, triggerName };
         }
 
         protected override string GetFilterParameterDefinition(DbParameter filterParameter) {
