@@ -5,7 +5,7 @@ using Devart.Data.SQLite.AnalysisServices;
 
 namespace Examples
 {
-	/// <summary>Parts 003 and 005: does the BI designer's part with the schema reader and the query designers.</summary>
+	/// <summary>Does the BI designer's part with the schema reader and the query designers.</summary>
 	internal static class Analysis
 	{
 		public static void Run(string file)

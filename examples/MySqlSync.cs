@@ -7,7 +7,7 @@ using Microsoft.Synchronization.Data;
 
 namespace Examples
 {
-	/// <summary>Part 006: describes, provisions and deprovisions a scope on a MariaDB database.</summary>
+	/// <summary>Describes, provisions and deprovisions a scope on a MariaDB database.</summary>
 	public static class MySqlSync
 	{
 		private const string Scope = "example";

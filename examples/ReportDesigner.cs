@@ -5,7 +5,7 @@ using Microsoft.ReportingServices.DataProcessing;
 
 namespace Examples
 {
-	/// <summary>Part 002: does the report designer's part for its SQLite query designer.</summary>
+	/// <summary>Does the report designer's part for its SQLite query designer.</summary>
 	internal static class ReportDesigner
 	{
 		private class HostCommand : IDbCommand

@@ -7,7 +7,7 @@ using Microsoft.Synchronization.Data;
 
 namespace Examples
 {
-	/// <summary>Part 001: describes, provisions and deprovisions a scope on a SQLite file.</summary>
+	/// <summary>Describes, provisions and deprovisions a scope on a SQLite file.</summary>
 	internal static class SQLiteSync
 	{
 		private const string Scope = "example";

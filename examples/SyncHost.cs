@@ -7,7 +7,7 @@ using Microsoft.Synchronization.Data;
 namespace Examples
 {
 	/// <summary>
-	/// Does the sync framework's part for parts 001 and 006 (its orchestrator is not rebuilt): moves
+	/// Does the sync framework's part for the sync providers (its orchestrator is not rebuilt): moves
 	/// one provider's changes to another through the adapters' commands, one way, and keeps in each
 	/// scope's info the timestamp it was last synchronized at.
 	/// </summary>

@@ -12,7 +12,7 @@ using DevExpress.XtraBars.ViewInfo;
 
 namespace Examples
 {
-	/// <summary>Part 004: a ribbon's pages and categories, and the alert, sticky and submenu windows, as an application uses them.</summary>
+	/// <summary>A ribbon's pages and categories, and the alert, sticky and submenu windows, as an application uses them.</summary>
 	public static class XtraBars
 	{
 		/// <summary>Adds a page with groups of the texts.</summary>

@@ -1,4 +1,4 @@
-// Plain stand-ins for the bar machinery that part 004's submenu view info derives from and reads:
+// Plain stand-ins for the bar machinery that the submenu view info derives from and reads:
 // the bar manager, draw parameters, bar controls, container items and their links, and the menu
 // appearance. The base view info calculates what a submenu shows; nothing is painted.
 using System.ComponentModel;

@@ -1,4 +1,4 @@
-// Plain stand-in for the ribbon control (the renderer part 004's pages and categories live in): it
+// Plain stand-in for the ribbon control (the renderer the ribbon pages and categories live in): it
 // owns the default category, the category collection and the "All Pages" category, keeps the
 // selected page, images and modes, lays out a simple view info (a header per visible page, a
 // panel with a box per group of the selected page), and records key tips and its minimized popup

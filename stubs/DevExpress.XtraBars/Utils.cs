@@ -1,4 +1,4 @@
-// Plain stand-ins for the control library's utilities that part 004 uses: alignment, image lists,
+// Plain stand-ins for the control library's utilities that the bar controls use: alignment, image lists,
 // design-time editors, converters and attributes (empty), the top-level form base, the window
 // message it reacts to, the skin provider and the localizer.
 using System;
