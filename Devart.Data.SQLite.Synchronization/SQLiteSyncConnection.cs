@@ -257,21 +257,22 @@ namespace Devart.Data.SQLite.Synchronization
     {
       string tableName;
       string schemaName;
-      ParseObjectName(name, out tableName, out schemaName);
+      ParseObjectName(name, out schemaName, out tableName);
 
-      // The Columns restriction order is table, schema, column; null leaves the column
+      // The Columns restriction order is schema, table, column; null leaves the column
       // unrestricted.
-      return new string[] { tableName, schemaName, null };
+      return new string[] { schemaName, tableName, null };
     }
 
     protected override string[] GetTriggerContstraints(string name)
     {
-      string tableName;
+      string triggerName;
       string schemaName;
-      ParseObjectName(name, out tableName, out schemaName);
+      ParseObjectName(name, out schemaName, out triggerName);
 
-      // In the trigger restrictions the schema comes third, unlike the column restrictions.
-      return new string[] { tableName, null, schemaName };
+      // In the trigger restrictions the trigger's name comes third, after its table, which is
+      // left unrestricted.
+      return new string[] { schemaName, null, triggerName };
     }
 
     protected override string GetColumnTypeDefinition(DbSyncColumnDescription column)
