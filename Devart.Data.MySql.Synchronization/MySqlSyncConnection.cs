@@ -192,10 +192,10 @@ namespace Devart.Data.MySql.Synchronization
         }
 
         protected override string[] GetFunctionConstraints(string name) {
-            string schema, tableName;
-            ParseObjectName(name, out schema, out tableName);
+            string schema, functionName;
+            ParseObjectName(name, out schema, out functionName);
             // Any schema part of the name is discarded and the current database is used instead.
-            return new string[2] { DbConnection.Database, tableName };
+            return new string[2] { DbConnection.Database, functionName };
         }
 
         protected override string[] GetTableConstraints(string name) {

@@ -203,9 +203,9 @@ namespace Devart.Data.SQLite.Synchronization
       storedProcedure.ExecuteNonQueryFunction = delegate
       {
         // Only the tracking record is removed here; the base row is not touched.
-        SQLiteCommand updateCommand = new SQLiteCommand(syncConnection.GenerateFromTemplate(SQLiteSyncObjectType.DeleteTrackingRecord, tableTempateParameters), storedProcedure.Connection);
-        storedProcedure.Parameters.CopyTo(updateCommand.Parameters);
-        storedProcedure.Parameters["sync_row_count"].Value = updateCommand.ExecuteNonQuery();
+        SQLiteCommand deleteCommand = new SQLiteCommand(syncConnection.GenerateFromTemplate(SQLiteSyncObjectType.DeleteTrackingRecord, tableTempateParameters), storedProcedure.Connection);
+        storedProcedure.Parameters.CopyTo(deleteCommand.Parameters);
+        storedProcedure.Parameters["sync_row_count"].Value = deleteCommand.ExecuteNonQuery();
         return 0;
       };
 
@@ -224,9 +224,9 @@ namespace Devart.Data.SQLite.Synchronization
                                                       // The update runs only when the check returns zero.
                                                       if ((long)command.ExecuteScalar() == 0)
                                                       {
-                                                        SQLiteCommand deleteCommand = new SQLiteCommand(updateCommandText, storedProcedure.Connection);
-                                                        storedProcedure.Parameters.CopyTo(deleteCommand.Parameters);
-                                                        storedProcedure.Parameters["sync_row_count"].Value = deleteCommand.ExecuteNonQuery();
+                                                        SQLiteCommand updateCommand = new SQLiteCommand(updateCommandText, storedProcedure.Connection);
+                                                        storedProcedure.Parameters.CopyTo(updateCommand.Parameters);
+                                                        storedProcedure.Parameters["sync_row_count"].Value = updateCommand.ExecuteNonQuery();
                                                       }
                                                       return 0;
                                                     };

@@ -231,11 +231,11 @@ namespace Devart.Data.SQLite.Synchronization
         List<string> primaryKeys = new List<string>();
         // Reads the "PrimaryKey" flag from the provider's Columns schema; a composite key yields
         // several names in column order.
-        DataTable indexes = DbConnection.GetSchema("Columns", GetTableColumnsConstraints(tableName));
-        foreach (DataRow index in indexes.Rows)
+        DataTable columns = DbConnection.GetSchema("Columns", GetTableColumnsConstraints(tableName));
+        foreach (DataRow column in columns.Rows)
         {
-          if ((bool)index["PrimaryKey"])
-            primaryKeys.Add(GetColumnName(index));
+          if ((bool)column["PrimaryKey"])
+            primaryKeys.Add(GetColumnName(column));
         }
 
         return primaryKeys;

@@ -21,18 +21,18 @@ namespace DevExpress.XtraBars.Alerter {
 			if(DefaultStickLength == 0) return false;
 			// WINDOWPOS starts with two window handles, so x, y, cx and cy follow at twice the
 			// pointer size: offset 16 on 64-bit.
-			int r = IntPtr.Size * 2;
-			int left = Marshal.ReadInt32(lParam, r);
-			int top = Marshal.ReadInt32(lParam, r + 4);
-			int width = Marshal.ReadInt32(lParam, r + 8);
-			int height = Marshal.ReadInt32(lParam, r + 12);
+			int offset = IntPtr.Size * 2;
+			int left = Marshal.ReadInt32(lParam, offset);
+			int top = Marshal.ReadInt32(lParam, offset + 4);
+			int width = Marshal.ReadInt32(lParam, offset + 8);
+			int height = Marshal.ReadInt32(lParam, offset + 12);
 			Rectangle screen = GetCurrentScreenArea(left + width / 2, top + height / 2);
-			if(Math.Abs(screen.Left - left) < DefaultStickLength) Marshal.WriteInt32(lParam, r, screen.Left);
-			if(Math.Abs(screen.Top - top) < DefaultStickLength) Marshal.WriteInt32(lParam, r + 4, screen.Top);
+			if(Math.Abs(screen.Left - left) < DefaultStickLength) Marshal.WriteInt32(lParam, offset, screen.Left);
+			if(Math.Abs(screen.Top - top) < DefaultStickLength) Marshal.WriteInt32(lParam, offset + 4, screen.Top);
 			// Right and bottom snaps are written after left and top, so they win when the window
 			// is near both edges.
-			if(Math.Abs(screen.Right - (left + width)) < DefaultStickLength) Marshal.WriteInt32(lParam, r, screen.Right - width);
-			if(Math.Abs(screen.Bottom - (top + height)) < DefaultStickLength) Marshal.WriteInt32(lParam, r + 4, screen.Bottom - height);
+			if(Math.Abs(screen.Right - (left + width)) < DefaultStickLength) Marshal.WriteInt32(lParam, offset, screen.Right - width);
+			if(Math.Abs(screen.Bottom - (top + height)) < DefaultStickLength) Marshal.WriteInt32(lParam, offset + 4, screen.Bottom - height);
 			return false;
 		}
 	}
