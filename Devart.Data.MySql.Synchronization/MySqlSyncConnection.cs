@@ -315,8 +315,7 @@ namespace Devart.Data.MySql.Synchronization
                 attributeString = column.Size;
             }
             else if (column.Precision > 0) {
-                int IntSize = column.Precision;
-                attributeString = IntSize.ToString();
+                attributeString = column.Precision.ToString();
                 // Precision 10 with scale 2 gives "(10,2)", and a scale of 0 gives "(10)".
                 if (column.Scale > 0) {
                     attributeString += "," + column.Scale.ToString();

@@ -45,14 +45,12 @@ namespace Devart.Data.MySql.Synchronization
         {
             // Serializable isolation keeps rows read during the apply phase from shifting under
             // concurrent writers.
-            MySqlTransaction transaction = (MySqlTransaction)Connection.BeginTransaction(IsolationLevel.Serializable);
-            return transaction;
+            return Connection.BeginTransaction(IsolationLevel.Serializable);
         }
 
         protected override IDbTransaction CreateEnumerationTransaction()
         {
-            MySqlTransaction transaction = (MySqlTransaction)Connection.BeginTransaction(IsolationLevel.Serializable);
-            return transaction;
+            return Connection.BeginTransaction(IsolationLevel.Serializable);
         }
     }
 }

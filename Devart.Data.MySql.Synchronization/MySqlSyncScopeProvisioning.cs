@@ -13,7 +13,7 @@ namespace Devart.Data.MySql.Synchronization
         /// With no description, the scope description must be supplied before provisioning is
         /// applied.
         /// </summary>
-        public MySqlSyncScopeProvisioning(MySqlConnection connection) : this(connection, (DbSyncScopeDescription)null, SyncScopeProvisioningType.Default)
+        public MySqlSyncScopeProvisioning(MySqlConnection connection) : this(connection, null, SyncScopeProvisioningType.Default)
         {
         }
 
@@ -21,7 +21,7 @@ namespace Devart.Data.MySql.Synchronization
         {
         }
 
-        public MySqlSyncScopeProvisioning(MySqlConnection connection, SyncScopeProvisioningType provisioningType) : this(connection, (DbSyncScopeDescription)null, provisioningType)
+        public MySqlSyncScopeProvisioning(MySqlConnection connection, SyncScopeProvisioningType provisioningType) : this(connection, null, provisioningType)
         {
         }
 

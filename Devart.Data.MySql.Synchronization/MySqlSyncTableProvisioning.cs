@@ -1,6 +1,5 @@
 using Devart.Data.Synchronization;
 using Microsoft.Synchronization.Data;
-using System.Data.Common;
 
 
 namespace Devart.Data.MySql.Synchronization
@@ -22,7 +21,7 @@ namespace Devart.Data.MySql.Synchronization
         /// Typed overload that accepts a MySqlTransaction directly.
         /// </summary>
         public void Apply(MySqlTransaction transaction) {
-            base.Apply((DbTransaction)transaction);
+            base.Apply(transaction);
         }
     }
 }

@@ -41,9 +41,7 @@ namespace Devart.Data.SQLite.Synchronization
                                                    {
                                                      SQLiteCommand command = new SQLiteCommand(syncConnection.GenerateFromTemplate(SyncObjectType.SelectIncremental, tableTempateParameters), storedProcedure.Connection);
                                                      storedProcedure.Parameters.CopyTo(command.Parameters);
-                                                     SQLiteDataReader reader = command.ExecuteReader();
-                                                     DataReaderWrapper wrapper = new SelectChangesDataReaderWrapper(reader, tableTempateParameters);
-                                                     return wrapper;
+                                                     return new SelectChangesDataReaderWrapper(command.ExecuteReader(), tableTempateParameters);
                                                    };
 
       return storedProcedure;
@@ -61,8 +59,7 @@ namespace Devart.Data.SQLite.Synchronization
       {
         SQLiteCommand command = new SQLiteCommand(syncConnection.GenerateFromTemplate(SyncObjectType.SelectRow, tableTempateParameters), storedProcedure.Connection);
         storedProcedure.Parameters.CopyTo(command.Parameters);
-        DataReaderWrapper wrapper = new SelectChangesDataReaderWrapper(command.ExecuteReader(), tableTempateParameters);
-        return wrapper;
+        return new SelectChangesDataReaderWrapper(command.ExecuteReader(), tableTempateParameters);
       };
 
       return storedProcedure;

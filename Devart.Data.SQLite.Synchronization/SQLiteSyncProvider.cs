@@ -134,14 +134,12 @@ namespace Devart.Data.SQLite.Synchronization
         {
             // Serializable isolation keeps changes applied or enumerated in one sync session
             // consistent with the scope metadata.
-            SQLiteTransaction transaction = (SQLiteTransaction)this.Connection.BeginTransaction(IsolationLevel.Serializable);
-            return transaction;
+            return this.Connection.BeginTransaction(IsolationLevel.Serializable);
         }
 
         protected override IDbTransaction CreateEnumerationTransaction()
         {
-            SQLiteTransaction transaction = (SQLiteTransaction)this.Connection.BeginTransaction(IsolationLevel.Serializable);
-            return transaction;
+            return this.Connection.BeginTransaction(IsolationLevel.Serializable);
         }
 	}
 }

@@ -39,7 +39,7 @@ namespace Devart.Data.SQLite.Synchronization
         {
             // Reuses the provisioning's sync connection instead of wrapping the raw connection
             // again.
-            return new SQLiteSyncTableProvisioning(this.syncConnection, table); ;
+            return new SQLiteSyncTableProvisioning(this.syncConnection, table);
         }
 
         /// <summary>
