@@ -6,6 +6,7 @@ using DevExpress.XtraBars;
 using DevExpress.XtraBars.Alerter;
 using DevExpress.XtraBars.Controls;
 using DevExpress.XtraBars.Ribbon;
+using DevExpress.XtraBars.Ribbon.ViewInfo;
 using DevExpress.XtraBars.ViewInfo;
 using Examples;
 using Xunit;
@@ -132,11 +133,11 @@ namespace Tests
 
 			ribbon.ShowPageHeadersMode = ShowPageHeadersMode.Hide;
 			Assert.Equal(ContentAlignment.MiddleCenter, design.Alignment);
-			Assert.Equal(ribbon.PointToScreen(new Point(60, 26)), design.ShowPoint);
+			Assert.Equal(ribbon.PointToScreen(new Point(RibbonViewInfo.GroupWidth / 2, RibbonViewInfo.HeaderHeight)), design.ShowPoint);
 			Assert.Equal(Point.Empty, home.ShowPoint);
 			ribbon.SelectedPage.Groups.Clear();
 			ribbon.Refresh();
-			Assert.Equal(ribbon.PointToScreen(new Point(50, 26)), design.ShowPoint);
+			Assert.Equal(ribbon.PointToScreen(new Point(50, RibbonViewInfo.HeaderHeight)), design.ShowPoint);
 
 			ribbon.Minimized = true;
 			home.Click();
